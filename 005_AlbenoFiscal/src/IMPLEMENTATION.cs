@@ -52,6 +52,8 @@ namespace Albeno.Fiscal
                 this.VerifyURL = "https://mapr.tax.gov.me/ic/#/verify?iic={0}&tin={1}&crtd={2}&ord={3}&bu={4}&cr={5}&sw={6}&prc={7}";
                 this.FiscalServiceEndpointAddress = "https://efi.tax.gov.me/fs-v1";
             }
+            // The FiscalServiceEndpointAddress appSetting, when present, replaces the address in both modes.
+            this.FiscalServiceEndpointAddress = System.Configuration.ConfigurationManager.AppSettings["FiscalServiceEndpointAddress"] ?? this.FiscalServiceEndpointAddress;
 
             // ServicePointManager is process-wide, so this forces TLS 1.2 for every connection in
             // the AppDomain that uses it, not only for this service.
@@ -228,7 +230,7 @@ namespace Albeno.Fiscal
                     string signatureString = System.BitConverter.ToString(hash).Replace("-", string.Empty);
                     // The IIC is the MD5 of the signature bytes as 32 uppercase hex characters.
                     // BitConverter gives "0A-1B", and removing the dashes gives "0A1B".
-                    string iikzohash32 = System.BitConverter.ToString(System.Security.Cryptography.CryptoConfig.CreateFromName("MD5").ComputeHash(hash)).Replace("-", string.Empty);
+                    string iikzohash32 = System.BitConverter.ToString(((System.Security.Cryptography.HashAlgorithm)System.Security.Cryptography.CryptoConfig.CreateFromName("MD5")).ComputeHash(hash)).Replace("-", string.Empty);
 
                     response.Value = iikzohash32;
                 }
@@ -1431,7 +1433,7 @@ namespace Albeno.Fiscal
                     // IIC is the MD5 of the signature as 32 uppercase hex characters. IICSignature
                     // is the full signature in hex; with a 2048-bit key that is 256 bytes, or 512
                     // characters.
-                    string iikzohash32 = System.BitConverter.ToString(System.Security.Cryptography.CryptoConfig.CreateFromName("MD5").ComputeHash(hash)).Replace("-", string.Empty);
+                    string iikzohash32 = System.BitConverter.ToString(((System.Security.Cryptography.HashAlgorithm)System.Security.Cryptography.CryptoConfig.CreateFromName("MD5")).ComputeHash(hash)).Replace("-", string.Empty);
                     request.Invoice.IIC = iikzohash32;
                     request.Invoice.IICSignature = signatureString;
                 }
@@ -1510,9 +1512,10 @@ namespace Albeno.Fiscal
                 {
                     ae = ae.Flatten();
                     response.httpStatusCode = statusCode;
-                    // These are matched as exact English text. Any other inner message leaves the
-                    // status as received, or Unused when nothing arrived.
-                    if (ae.InnerException.Message == "An error occurred while sending the request.")
+                    // A failed send is an HttpRequestException, whose text differs between .NET
+                    // Framework and Mono; the timeout is matched as exact English text. Any other
+                    // inner exception leaves the status as received, or Unused when nothing arrived.
+                    if (ae.InnerException is HttpRequestException)
                     {
                         response.httpStatusCode = System.Net.HttpStatusCode.ServiceUnavailable;
                     }
