@@ -17,7 +17,8 @@ bash scripts/setup-certificates.sh "$certs" >/dev/null
 
 dotnet build Albeno.sln -c "$configuration" -nologo -v q
 
-runner=$(ls ~/.nuget/packages/xunit.runner.console/2.9.3/tools/net48/xunit.console.exe)
+nuget_packages=$(dotnet nuget locals global-packages --list | sed "s/^global-packages: //")
+runner=${nuget_packages%/}/xunit.runner.console/2.9.3/tools/net48/xunit.console.exe
 result=$(mktemp)
 status=0
 ALBENO_CERTS=$certs mono "$runner" "tests/bin/$configuration/net48/Albeno.Tests.dll" -parallel none -xml "$result" || status=$?
