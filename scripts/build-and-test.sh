@@ -9,7 +9,7 @@ packages="mono-devel mono-4.0-service xvfb ca-certificates-mono"
 missing=$(for p in $packages; do dpkg -s "$p" >/dev/null 2>&1 || echo "$p"; done)
 if [ -n "$missing" ]; then
   apt-get update
-  DEBIAN_FRONTEND=noninteractive apt-get install -y --no-install-recommends $missing
+  DEBIAN_FRONTEND=noninteractive apt-get install -y $missing
 fi
 
 certs=${ALBENO_CERTS:-/tmp/albeno-certs}
