@@ -33,7 +33,10 @@ namespace Albeno.Tests
 
         public void Repeat()
         {
-            if (Interlocked.Increment(ref Repetitions) == 1) throw new ServiceRepeatingException("first repetition");
+            int repetition = Interlocked.Increment(ref Repetitions);
+            if (repetition == 1) throw new ServiceRepeatingException("first repetition");
+            if (repetition == 2) throw new InvalidOperationException("second repetition");
+            Thread.Sleep(1000);
         }
     }
 
@@ -50,15 +53,18 @@ namespace Albeno.Tests
             RecordingService.Created.Clear();
             var manager = new ServiceManagerFactory().Create();
             manager.Start();
+            // Repetitions come at about 1, 2 and 3 seconds; the third runs for a second and is still
+            // running when Stop is called.
             Thread.Sleep(3500);
             manager.Stop();
+            Thread.Sleep(2500);
 
             var created = RecordingService.Created;
             Assert.Equal(ServiceStatusType.Stopped, created["lifetime"].Status);
             Assert.True(created["fromFactory"].FromFactory);
             Assert.False(created["lifetime"].FromFactory);
-            // The first Repeat threw ServiceRepeatingException; the timer went on repeating.
-            Assert.InRange(created["periodic"].Repetitions, 2, 4);
+            // The first two Repeats threw; the timer went on repeating, and stopped with the service.
+            Assert.Equal(3, created["periodic"].Repetitions);
             Assert.Equal(0, created["lifetime"].Repetitions);
         }
 

@@ -11,6 +11,7 @@ namespace Albeno.Commons.ServiceContainer
         readonly IPeriodicService service;
         readonly Timer timer;
         readonly object elapsedLock = new object();
+        bool stopped;
 
         public PeriodicServiceManager(IPeriodicService service, int period)
         {
@@ -30,6 +31,7 @@ namespace Albeno.Commons.ServiceContainer
         {
             Logger.Log.Info("Starting wrapped service. Starting timer.");
             service.Start();
+            stopped = false;
             // The timer starts after the wrapped Start returns, so the first Repeat comes one
             // period later.
             timer.Start();
@@ -39,7 +41,11 @@ namespace Albeno.Commons.ServiceContainer
         {
             Logger.Log.Info("Stopping wrapped service. Stopping timer.");
             service.Stop();
-            timer.Stop();
+            lock (timer)
+            {
+                stopped = true;
+                timer.Stop();
+            }
         }
 
         void TimerElapsed(object sender, System.Timers.ElapsedEventArgs e)
@@ -48,9 +54,9 @@ namespace Albeno.Commons.ServiceContainer
             {
                 Logger.Log.InfoFormat("Invoking service {0} repetition.", service.Name);
             }
-            // The timer is stopped while Repeat runs and restarted afterwards. The next tick then
-            // counts from the end of Repeat, and the lock keeps an already queued tick from
-            // running Repeat at the same time.
+            // The timer is stopped while Repeat runs and restarted afterwards, whatever Repeat
+            // throws, unless Stop was called meanwhile. The next tick then counts from the end of
+            // Repeat, and the lock keeps an already queued tick from running Repeat at the same time.
             lock (elapsedLock)
             {
                 timer.Stop();
@@ -64,7 +70,14 @@ namespace Albeno.Commons.ServiceContainer
                     // later repetitions still run.
                     Logger.Log.Error("ServiceRepeatingException has been caught.", exception);
                 }
-                timer.Start();
+                finally
+                {
+                    lock (timer)
+                    {
+                        if (!stopped)
+                            timer.Start();
+                    }
+                }
             }
         }
 
