@@ -38,7 +38,7 @@ namespace Albeno.Fiscal.RepeaterWinService {
 
         private void InitializeComponent() {
             components = new Container();
-            this.ServiceName = "Service1";
+            this.ServiceName = "AlbenoFiscalRepeaterWinService";
         }
     }
 }
