@@ -23,10 +23,12 @@ namespace Albeno.Tests
             Assert.Equal(Jikr, RunAgainst(html));
         }
 
-        [Fact]
-        public void WritesEmptyFileWhenReportHasNoJikr()
+        [Theory]
+        [InlineData("<p>No code</p>")]
+        [InlineData("<p>JIKR</p>")] // too short to cut a candidate from: the read throws
+        public void WritesEmptyFileWhenReportHasNoJikr(string paragraph)
         {
-            Assert.Equal("", RunAgainst("<html><body><p>No code</p></body></html>"));
+            Assert.Equal("", RunAgainst($"<html><body>{paragraph}</body></html>"));
         }
 
         [Fact]

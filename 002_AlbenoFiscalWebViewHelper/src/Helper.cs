@@ -107,12 +107,15 @@ namespace Albeno.Fiscal.WebViewHelper
                         File.WriteAllText(filePath, null);
                         Logger.Info("Nije proradjen uopste JIKR");
                     }
-                    // The window closes only when no exception was thrown above.
                     this.Close();
                 }
                 catch (Exception ex)
                 {
+                    // A page the JIKR cannot be read from also closes the window (first, so that a
+                    // file that cannot be written keeps it no longer open) and creates the file empty.
                     Logger.Error("WebResource", ex);
+                    this.Close();
+                    File.WriteAllText(filePath, null);
                 }
 
             }
