@@ -3,7 +3,9 @@ using System.Globalization;
 using System.Net;
 using System.Security.Cryptography;
 using System.Security.Cryptography.X509Certificates;
+using System.Security.Cryptography.Xml;
 using System.Text;
+using System.Xml;
 using Albeno.Fiscal;
 using Albeno.Fiscal.Common;
 using Albeno.Fiscal.Common.FiscalServiceCG;
@@ -105,16 +107,35 @@ namespace Albeno.Tests
         [InlineData(true)]
         public void InvoiceWhoseIICDoesNotMatchItsSignatureIsRefused(bool directCall)
         {
-            var request = Requests.Invoice(Tcr, 5);
-            var i = request.Invoice;
-            i.IICSignature = BitConverter.ToString(SignIkofInput(string.Format(CultureInfo.InvariantCulture, "{0}|{1:yyyy-MM-ddTHH:mm:sszzz}|{2}|{3}|{4}|{5}|{6:0.00}",
-                i.Seller.IDNum, i.IssueDateTime, i.InvOrdNum, i.BusinUnitCode, i.TCRCode, i.SoftCode, i.TotPrice))).Replace("-", "");
-            i.IIC = new string('0', 32);
-            var refused = Fiscal(directCall).RegisterInvoice(request, false);
+            var refused = Fiscal(directCall).RegisterInvoice(RequestWithWrongIIC(5), false);
             Assert.Equal(HttpStatusCode.InternalServerError, refused.httpStatusCode);
             Assert.Contains("IIC is not the MD5 of IICSignature", refused.ErrorMessage);
             // Both modes mark it TECHNICALERROR, the mark for failures other than connectivity.
             Assert.Equal(SubseqDelivTypeSType.Item3, refused.FailedData.XmlDeserializeFromString<RegisterInvoiceRequest>().Header.SubseqDelivType);
+        }
+
+        [Fact]
+        public void DirectCallStaysDirectAfterSigningFailed()
+        {
+            var fiscal = new Implementation(30, true, "0123456789ABCDEF", DirectCall: true, IsWebApp: false);
+            Assert.Equal("NO_CERTIFICATE", fiscal.RegisterENU(Requests.Tcr()).ErrorMessage);
+            fiscal.SetCertificate(services.CertSN);
+            var tcr = fiscal.RegisterENU(Requests.Tcr());
+            Assert.True(tcr.IsOK, tcr.ErrorMessage);
+        }
+
+        [Fact]
+        public void PrepareExportInvoiceSignsAgainARequestItMarks()
+        {
+            var fiscal = Fiscal(false);
+            // A refused invoice comes back signed; without its mark it is a signed request not yet marked.
+            var signed = fiscal.RegisterInvoice(RequestWithWrongIIC(7), false).FailedData.XmlDeserializeFromString<RegisterInvoiceRequest>();
+            signed.Header.SubseqDelivTypeSpecified = false;
+            var document = new XmlDocument { PreserveWhitespace = true };
+            document.LoadXml(fiscal.PrepareExportInvoice(signed, false).ExportData);
+            var signature = new SignedXml(document);
+            signature.LoadXml((XmlElement)document.GetElementsByTagName("Signature", SignedXml.XmlDsigNamespaceUrl)[0]);
+            Assert.True(signature.CheckSignature());
         }
 
         [Fact]
@@ -148,6 +169,17 @@ namespace Albeno.Tests
             var input = "12345678|2021-03-05T14:07:09" + (offset < TimeSpan.Zero ? "-" : "+") + offset.ToString(@"hh\:mm") + "|17|bu1|tcr1|sw1|1234.50";
             var expected = BitConverter.ToString(MD5.Create().ComputeHash(SignIkofInput(input))).Replace("-", "");
             Assert.Equal(expected, Fiscal(false).CalculateIKOF("12345678", time, 17, "bu1", "tcr1", "sw1", 1234.5m).Value);
+        }
+
+        /// <summary>Requests.Invoice with a valid IICSignature and an IIC that is not its MD5.</summary>
+        RegisterInvoiceRequest RequestWithWrongIIC(int number)
+        {
+            var request = Requests.Invoice(Tcr, number);
+            var i = request.Invoice;
+            i.IICSignature = BitConverter.ToString(SignIkofInput(string.Format(CultureInfo.InvariantCulture, "{0}|{1:yyyy-MM-ddTHH:mm:sszzz}|{2}|{3}|{4}|{5}|{6:0.00}",
+                i.Seller.IDNum, i.IssueDateTime, i.InvOrdNum, i.BusinUnitCode, i.TCRCode, i.SoftCode, i.TotPrice))).Replace("-", "");
+            i.IIC = new string('0', 32);
+            return request;
         }
 
         /// <summary>Requests.Invoice with midpoints (10.005, 0.125, 8.26445) that round away from zero.</summary>

@@ -295,8 +295,14 @@ namespace Albeno.Fiscal
                         // is therefore cleared around the call and set again afterwards; Export
                         // re-applies the namespace rewrite for the direct send.
                         this.AvoidClientCreation = false;
-                        req = this.Sign(req).XmlDeserializeFromString<FiscalServiceCG.RegisterTCRRequest>();
-                        this.AvoidClientCreation = true;
+                        try
+                        {
+                            req = this.Sign(req).XmlDeserializeFromString<FiscalServiceCG.RegisterTCRRequest>();
+                        }
+                        finally
+                        {
+                            this.AvoidClientCreation = true;
+                        }
                     }
                     string ExportString = this.Export(req);
                     LH.LogSignEnd();
@@ -458,8 +464,14 @@ namespace Albeno.Fiscal
                     if (req.Signature == null)
                     {
                         this.AvoidClientCreation = false;
-                        req = this.Sign(req).XmlDeserializeFromString<FiscalServiceCG.RegisterCashDepositRequest>();
-                        this.AvoidClientCreation = true;
+                        try
+                        {
+                            req = this.Sign(req).XmlDeserializeFromString<FiscalServiceCG.RegisterCashDepositRequest>();
+                        }
+                        finally
+                        {
+                            this.AvoidClientCreation = true;
+                        }
                     }
                     string ExportString = this.Export(req);
                     LH.LogSignEnd();
@@ -487,8 +499,14 @@ namespace Albeno.Fiscal
                         req.Header.SubseqDelivTypeSpecified = true;
                         req.Signature = null;
                         this.AvoidClientCreation = false;
-                        req = this.Sign(req).XmlDeserializeFromString<FiscalServiceCG.RegisterCashDepositRequest>();
-                        this.AvoidClientCreation = true;
+                        try
+                        {
+                            req = this.Sign(req).XmlDeserializeFromString<FiscalServiceCG.RegisterCashDepositRequest>();
+                        }
+                        finally
+                        {
+                            this.AvoidClientCreation = true;
+                        }
                         response.FailedData = req.XmlSerializeToString();
                         response.ExportData = this.Export(req);
                         LH.LogOfflineDataEnd();
@@ -769,8 +787,14 @@ namespace Albeno.Fiscal
                     if (req.Signature == null)
                     {
                         this.AvoidClientCreation = false;
-                        req = this.Sign(req).XmlDeserializeFromString<FiscalServiceCG.RegisterInvoiceRequest>();
-                        this.AvoidClientCreation = true;
+                        try
+                        {
+                            req = this.Sign(req).XmlDeserializeFromString<FiscalServiceCG.RegisterInvoiceRequest>();
+                        }
+                        finally
+                        {
+                            this.AvoidClientCreation = true;
+                        }
                     }
                     string ExportString = this.Export(req);
                     LH.LogSignEnd();
@@ -806,8 +830,14 @@ namespace Albeno.Fiscal
                         req.Header.SubseqDelivTypeSpecified = true;
                         req.Signature = null;
                         this.AvoidClientCreation = false;
-                        req = this.Sign(req).XmlDeserializeFromString<FiscalServiceCG.RegisterInvoiceRequest>();
-                        this.AvoidClientCreation = true;
+                        try
+                        {
+                            req = this.Sign(req).XmlDeserializeFromString<FiscalServiceCG.RegisterInvoiceRequest>();
+                        }
+                        finally
+                        {
+                            this.AvoidClientCreation = true;
+                        }
                         response.FailedData = req.XmlSerializeToString();
                         response.ExportData = this.Export(req);
                         LH.LogOfflineDataEnd();
@@ -991,11 +1021,13 @@ namespace Albeno.Fiscal
                     LH.LogIKOFEnd(req.Invoice.IIC);
                 }
                 // The header is marked before signing, so a signature created below covers the
-                // later-delivery mark.
+                // later-delivery mark; a request signed without it loses its old signature and is
+                // signed again.
                 if (!req.Header.SubseqDelivTypeSpecified)
                 {
                     req.Header.SubseqDelivType = FiscalServiceCG.SubseqDelivTypeSType.Item0;
                     req.Header.SubseqDelivTypeSpecified = true;
+                    req.Signature = null;
                 }
 
 
@@ -1278,7 +1310,11 @@ namespace Albeno.Fiscal
             {
                 if (fsc != null)
                 {
-                    fsc.Close();
+                    // A faulted client (a timed-out or broken send) cannot be closed, only aborted.
+                    if (fsc.State == System.ServiceModel.CommunicationState.Faulted)
+                        fsc.Abort();
+                    else
+                        fsc.Close();
                 }
             }
         }
@@ -1320,7 +1356,11 @@ namespace Albeno.Fiscal
             {
                 if (fsc != null)
                 {
-                    fsc.Close();
+                    // A faulted client (a timed-out or broken send) cannot be closed, only aborted.
+                    if (fsc.State == System.ServiceModel.CommunicationState.Faulted)
+                        fsc.Abort();
+                    else
+                        fsc.Close();
                 }
             }
         }
@@ -1363,7 +1403,11 @@ namespace Albeno.Fiscal
             {
                 if (fsc != null)
                 {
-                    fsc.Close();
+                    // A faulted client (a timed-out or broken send) cannot be closed, only aborted.
+                    if (fsc.State == System.ServiceModel.CommunicationState.Faulted)
+                        fsc.Abort();
+                    else
+                        fsc.Close();
                 }
             }
         }
