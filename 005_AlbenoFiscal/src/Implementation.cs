@@ -19,7 +19,7 @@ namespace Albeno.Fiscal
         /// One static logger named after Implementation, also used by the nested LogHelper.
         /// </summary>
         private static readonly log4net.ILog Log = log4net.LogManager.GetLogger(System.Reflection.MethodBase.GetCurrentMethod().DeclaringType);
-        private System.Configuration.Configuration rootWebConfig1;
+        private System.Configuration.Configuration rootWebConfig;
         /// <summary>
         /// Replaced at the start of every public operation. The private send helpers and
         /// SendManually read it, so they depend on it having been set for the current call.
@@ -77,7 +77,7 @@ namespace Albeno.Fiscal
             if (IsWebApp)
             {
                 // Opened only for web apps; LogLevel reads its appSettings on every access.
-                this.rootWebConfig1 = WebConfigurationManager.OpenWebConfiguration("~/");
+                this.rootWebConfig = WebConfigurationManager.OpenWebConfiguration("~/");
             }
         }
 
@@ -115,9 +115,9 @@ namespace Albeno.Fiscal
                         return 0;
                 }
                 // An empty appSettings section gives 0 without looking up the key.
-                if (this.rootWebConfig1.AppSettings.Settings.Count > 0)
+                if (this.rootWebConfig.AppSettings.Settings.Count > 0)
                 {
-                    var customSetting = this.rootWebConfig1.AppSettings.Settings["LogLevel"];
+                    var customSetting = this.rootWebConfig.AppSettings.Settings["LogLevel"];
                     if (customSetting != null)
                     {
                         if (Int32.TryParse(customSetting.Value, out int lg))
@@ -153,9 +153,8 @@ namespace Albeno.Fiscal
                         this.LH.LogEnd();
                         return response;
                     }
-                    // The key is loaded only to check that it can be reached; the value is not
-                    // used.
-                    RSA PrivateKey = certificate.GetRSAPrivateKey();
+                    // The key is loaded only to check that it can be reached.
+                    certificate.GetRSAPrivateKey();
                     this.LH.LogEnd();
                     return response;
                 }
@@ -227,7 +226,6 @@ namespace Albeno.Fiscal
                     // RSA with SHA-256 and PKCS#1 v1.5 padding over the ASCII bytes.
                     // Encoding.ASCII turns any non-ASCII character into '?'.
                     byte[] hash = PrivateKey.SignData(System.Text.Encoding.ASCII.GetBytes(ZOFString), System.Security.Cryptography.HashAlgorithmName.SHA256, System.Security.Cryptography.RSASignaturePadding.Pkcs1);
-                    string signatureString = System.BitConverter.ToString(hash).Replace("-", string.Empty);
                     // The IIC is the MD5 of the signature bytes as 32 uppercase hex characters.
                     // BitConverter gives "0A-1B", and removing the dashes gives "0A1B".
                     string iikzohash32 = System.BitConverter.ToString(((System.Security.Cryptography.HashAlgorithm)System.Security.Cryptography.CryptoConfig.CreateFromName("MD5")).ComputeHash(hash)).Replace("-", string.Empty);
@@ -938,8 +936,7 @@ namespace Albeno.Fiscal
                 payloadObject.Header.SubseqDelivTypeSpecified = true;
                 payloadObject.Signature = null;
             }
-            var response = this.RegisterInvoice(payloadObject, false);
-            return response;
+            return this.RegisterInvoice(payloadObject, false);
         }
 
         /// <summary>
@@ -1126,7 +1123,7 @@ namespace Albeno.Fiscal
                         throw new Exception("NO_CERTIFICATE");
                     }
 
-                    List<XmlAttribute> psa = new List<XmlAttribute>();
+                    List<XmlAttribute> savedAttributes = new List<XmlAttribute>();
                     RSA privateKey = certificate.GetRSAPrivateKey();
 
                     XmlDocument documentToSign = new XmlDocument();
@@ -1142,8 +1139,8 @@ namespace Albeno.Fiscal
                         documentToSign.RemoveChild(documentToSign.FirstChild);
 
                         //Zapamti atribute
-                        psa.Add(documentToSign.FirstChild.Attributes[0]);
-                        psa.Add(documentToSign.FirstChild.Attributes[1]);
+                        savedAttributes.Add(documentToSign.FirstChild.Attributes[0]);
+                        savedAttributes.Add(documentToSign.FirstChild.Attributes[1]);
 
                         //Skloni stare atribute
                         documentToSign.FirstChild.Attributes.RemoveAt(0);
@@ -1197,8 +1194,8 @@ namespace Albeno.Fiscal
                     {
                         //Spasi nazad
                         documentToSign.FirstChild.Attributes.RemoveAt(2);
-                        documentToSign.FirstChild.Attributes.Append(psa[0]);
-                        documentToSign.FirstChild.Attributes.Append(psa[1]);
+                        documentToSign.FirstChild.Attributes.Append(savedAttributes[0]);
+                        documentToSign.FirstChild.Attributes.Append(savedAttributes[1]);
                     }
                     // The declaration removed above is not written back, so when it was present
                     // the result starts at the root element.
@@ -1224,21 +1221,16 @@ namespace Albeno.Fiscal
         {
             try
             {
-                List<XmlAttribute> psa = new List<XmlAttribute>();
                 XmlDocument documentToExport = new XmlDocument();
                 documentToExport.LoadXml(REQUEST_TO_EXPORT);
 
                 // This is the same root rewrite Sign applies before computing the signature,
-                // without signing and without restoring the saved attributes. The result is the
-                // text placed in the SOAP body by SendManually and returned as ExportData.
+                // without signing and without putting the removed attributes back. The result is
+                // the text placed in the SOAP body by SendManually and returned as ExportData.
                 if (documentToExport.FirstChild.NodeType == XmlNodeType.XmlDeclaration)
                 {
                     //Izbjegavanje xmldsig-a nad cijelim dokumentom
                     documentToExport.RemoveChild(documentToExport.FirstChild);
-
-                    //Zapamti atribute
-                    psa.Add(documentToExport.FirstChild.Attributes[0]);
-                    psa.Add(documentToExport.FirstChild.Attributes[1]);
 
                     //Skloni stare atribute
                     documentToExport.FirstChild.Attributes.RemoveAt(0);
@@ -1286,9 +1278,9 @@ namespace Albeno.Fiscal
             {
 
                 fsc = new FiscalServiceCG.FiscalizationServicePortTypeClient(this.binding, this.adresaFiskalnogServisa);
-                var respons = fsc.registerTCR(req);
-                response.TCRCode = respons.TCRCode;
-                LH.LogSendEnd(req.XmlSerializeToString(), respons.XmlSerializeToString());
+                var serviceResponse = fsc.registerTCR(req);
+                response.TCRCode = serviceResponse.TCRCode;
+                LH.LogSendEnd(req.XmlSerializeToString(), serviceResponse.XmlSerializeToString());
                 return response;
             }
             catch (System.ServiceModel.FaultException fex)
@@ -1333,9 +1325,9 @@ namespace Albeno.Fiscal
             {
 
                 fsc = new FiscalServiceCG.FiscalizationServicePortTypeClient(this.binding, this.adresaFiskalnogServisa);
-                var respons = fsc.registerCashDeposit(req);
-                response.FCDC = respons.FCDC;
-                LH.LogSendEnd(req.XmlSerializeToString(), respons.XmlSerializeToString());
+                var serviceResponse = fsc.registerCashDeposit(req);
+                response.FCDC = serviceResponse.FCDC;
+                LH.LogSendEnd(req.XmlSerializeToString(), serviceResponse.XmlSerializeToString());
                 return response;
             }
             catch (System.ServiceModel.FaultException fex)
@@ -1380,9 +1372,9 @@ namespace Albeno.Fiscal
 
                 fsc = new FiscalServiceCG.FiscalizationServicePortTypeClient(this.binding, this.adresaFiskalnogServisa);
                 // The service's FIC is returned as JIKR.
-                var respons = fsc.registerInvoice(req);
-                response.JIKR = respons.FIC;
-                LH.LogSendEnd(req.XmlSerializeToString(), respons.XmlSerializeToString());
+                var serviceResponse = fsc.registerInvoice(req);
+                response.JIKR = serviceResponse.FIC;
+                LH.LogSendEnd(req.XmlSerializeToString(), serviceResponse.XmlSerializeToString());
                 return response;
             }
             catch (System.ServiceModel.FaultException fex)
@@ -1528,7 +1520,7 @@ namespace Albeno.Fiscal
                     statusCode = responseMessage.StatusCode;
                     var Document = new XmlDocument();
                     Document.LoadXml(stringResponse);
-                    var documentElement = (XmlElement)Document.DocumentElement;
+                    var documentElement = Document.DocumentElement;
                     var manager = new XmlNamespaceManager(Document.NameTable);
                     manager.AddNamespace("env", "http://schemas.xmlsoap.org/soap/envelope/");
                     if (responseMessage.StatusCode == System.Net.HttpStatusCode.OK)
