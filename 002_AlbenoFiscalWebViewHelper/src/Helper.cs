@@ -54,7 +54,7 @@ namespace Albeno.Fiscal.WebViewHelper
                 webView.CoreWebView2.ClientCertificateRequested += CoreWebView2_ClientCertificateRequested;
                 webView.CoreWebView2.WebResourceResponseReceived += CoreWebView2_WebResourceResponseReceived;
 
-                webView.Source = webView.Source = new Uri(url, UriKind.Absolute);
+                webView.Source = new Uri(url, UriKind.Absolute);
             }
             catch (Exception ex)
             {
@@ -73,16 +73,16 @@ namespace Albeno.Fiscal.WebViewHelper
                 {
                     // ExecuteScriptAsync returns its result JSON-encoded, so the HTML arrives as a
                     // quoted string that Json.Decode unescapes.
-                    var content = Json.Decode(await webView.CoreWebView2.ExecuteScriptAsync("document.body.outerHTML"));
-                    int startPosJikr = (content as string).IndexOf("JIKR");
+                    string content = Json.Decode(await webView.CoreWebView2.ExecuteScriptAsync("document.body.outerHTML")) as string;
+                    int startPosJikr = content.IndexOf("JIKR");
                     if (startPosJikr > 0)
                     {
-                        int endPosJikr = (content as string).IndexOf("</p", startPosJikr);
+                        int endPosJikr = content.IndexOf("</p", startPosJikr);
                         if (endPosJikr > 0)
                         {
                             // Example: "JIKR" at 100 and "</p" at 152 give a candidate of 152 -
                             // 100 - 16 = 36 characters, starting at 116.
-                            string jikrCandidate = (content as string).Substring(startPosJikr + 16, (endPosJikr - startPosJikr) - 16);
+                            string jikrCandidate = content.Substring(startPosJikr + 16, (endPosJikr - startPosJikr) - 16);
                             // Only a 36-character candidate is written; every other outcome
                             // creates the file empty.
                             if (jikrCandidate.Length == 36)
