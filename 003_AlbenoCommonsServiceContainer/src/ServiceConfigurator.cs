@@ -1,7 +1,7 @@
 using System;
 
 using Albeno.Commons.ServiceContainer.Configuration;
-using C = System.Configuration.ConfigurationManager;
+using System.Configuration;
 
 namespace Albeno.Commons.ServiceContainer
 {
@@ -17,7 +17,7 @@ namespace Albeno.Commons.ServiceContainer
             {
                 var configuration = new ServiceConfiguration();
 
-                var csection = (ServiceContainerConfigurationSection)C.GetSection("serviceContainer");
+                var csection = (ServiceContainerConfigurationSection)ConfigurationManager.GetSection("serviceContainer");
                 // GetSection returns null when the section is absent from the configuration file.
                 if (csection == null)
                 {
